@@ -137,7 +137,7 @@ namespace UnityEngine
         internal static string pending;
         static bool inFrame;
 
-        internal static IEnumerable<T> Live<T>() =>
+        internal static List<T> Live<T>() =>
             objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<T>()).ToList();
 
         internal static void Send(Component target, string message, params object[] args) =>

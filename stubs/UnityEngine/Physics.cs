@@ -67,7 +67,7 @@ namespace UnityEngine
                 body.transform.position += body.velocity * deltaTime;
             foreach (var agent in Engine.Live<NavMeshAgent>())
                 agent.Walk(deltaTime);
-            var colliders = Engine.Live<Collider>().ToList();
+            var colliders = Engine.Live<Collider>();
             var now = new HashSet<(Collider, Collider)>();
             for (int i = 0; i < colliders.Count; i++)
                 for (int j = i + 1; j < colliders.Count; j++)
