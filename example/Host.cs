@@ -14,9 +14,8 @@ using Object = UnityEngine.Object;
 public static class Host
 {
     const int PlayerLayer = 8;
-    // Where the player starts; the shelter stands on the ground there.
-    static readonly Vector3 start = new Vector3(32, 0, 20);
-    const float startGround = 3.2f;
+    // The ground where the player starts and the shelter stands.
+    static readonly Vector3 start = new Vector3(32, 3.2f, 20);
     static string[] lastHeld = new string[0];
 
     static void Main()
@@ -161,7 +160,7 @@ public static class Host
         MakeButton("MainMenu", ui.DieScreenMenu, "Main menu", ui.GoToMainMenu);
 
         var shelter = Make("Shelter");
-        shelter.transform.position = new Vector3(start.x, startGround, start.z);
+        shelter.transform.position = start;
         var walls = shelter.AddComponent<Collider>();
         walls.isTrigger = true;
         walls.radius = 6;
