@@ -77,12 +77,12 @@ public class EnemyDetector : MonoBehaviour
         }
     }
     void DealDamage(){
-        // AttackRate is the cooldown in seconds; with 1 the player loses at most one hit point per
-        // second.
+        // AttackRate is the cooldown in seconds; with 1 the player takes at most one hit of Damage
+        // per second.
         if(nextAttack < Time.time){
             nextAttack = Time.time + AttackRate;
             // HpAmmo.TakeDamage adds its argument, so damage is passed as a negative number.
-            player.GetComponent<HpAmmo>().TakeDamage(-1f);
+            player.GetComponent<HpAmmo>().TakeDamage(-Damage);
         }
     }
 }

@@ -30,13 +30,13 @@ public class HitManager : MonoBehaviour
         float num = 0;
         int index = 0;
         foreach(float dropRate in dropRates){
-            // Bands are meant to be consecutive, but num takes the previous rate rather than a
-            // running sum, so rates must be written as cumulative upper bounds, e.g. 30 then 60.
-            if(num <= randomNumber && randomNumber <= dropRate + num){
+            // Bands are consecutive: num sums the rates before this one, so each roll falls in at
+            // most one band, e.g. 30 then 30 gives 1 to 30 and 31 to 60.
+            if(num < randomNumber && randomNumber <= dropRate + num){
                 Instantiate(drops[index], new Vector3(transform.position.x, transform.position.y + 0.5f, transform.position.z), Quaternion.identity);
             }
             index++;
-            num = dropRate;
+            num += dropRate;
         }
     }
     void DivideSpawnedEnemy(){

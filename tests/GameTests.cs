@@ -148,6 +148,33 @@ public class GameTests
     }
 
     [Fact]
+    public void AKilledMonsterDropsOnlyTheItemOfTheBandItsRollFallsIn()
+    {
+        Load("SampleScene");
+        var spawner = One<SpawnerWithRange>();
+        spawner.spawnRate = 0;
+        spawner.maxEnemySpawn = 1;
+        int heals = 0;
+        for (int kill = 0; kill < 100; kill++)
+        {
+            while (spawner.spawnedEnemy == 0)
+                Engine.Frame();
+            var monster = One<HitManager>();
+            monster.transform.position = Player.position + Vector3.right * 20;
+            // Three bands that hold every roll from 1 to 99, the middle one healing.
+            monster.drops = new[] { monster.drops[0], monster.drops[1], monster.drops[0] };
+            monster.dropRates = new float[] { 30, 30, 39 };
+            int before = Object.FindObjectsOfType<ItemPickup>().Length;
+            monster.TakeDamage(monster.Hp);
+            var drops = Object.FindObjectsOfType<ItemPickup>();
+            Assert.Equal(before + 1, drops.Length);
+            heals += drops.Last().GetComponent<Type>().type == "Hp" ? 1 : 0;
+            Engine.Frame();
+        }
+        Assert.InRange(heals, 10, 50);
+    }
+
+    [Fact]
     public void MonsterChasesInRangeWandersOutsideItAndHitsAtItsRate()
     {
         Load("SampleScene");
@@ -169,6 +196,18 @@ public class GameTests
         Assert.Equal(10 - hit, Stats.CurrentHp);
         Play("wait 0.2");
         Assert.Equal(10 - 2 * hit, Stats.CurrentHp);
+    }
+
+    [Fact]
+    public void AMonsterHitTakesItsDamage()
+    {
+        Load("SampleScene");
+        var spawner = One<SpawnerWithRange>();
+        var brute = spawner.enemy.First(e => e.name == "Brute");
+        spawner.enemy = new[] { brute, brute };
+        Assert.Equal(2, Monster(1.5f).GetComponent<EnemyDetector>().Damage);
+        Play("");
+        Assert.Equal(8, Stats.CurrentHp);
     }
 
     [Fact]
