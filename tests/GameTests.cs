@@ -151,16 +151,11 @@ public class GameTests
     public void AKilledMonsterDropsOnlyTheItemOfTheBandItsRollFallsIn()
     {
         Load("SampleScene");
-        var spawner = One<SpawnerWithRange>();
-        spawner.spawnRate = 0;
-        spawner.maxEnemySpawn = 1;
+        One<SpawnerWithRange>().spawnRate = 0;
         int heals = 0;
         for (int kill = 0; kill < 100; kill++)
         {
-            while (spawner.spawnedEnemy == 0)
-                Engine.Frame();
-            var monster = One<HitManager>();
-            monster.transform.position = Player.position + Vector3.right * 20;
+            var monster = Monster(20);
             // Three bands that hold every roll from 1 to 99, the middle one healing.
             monster.drops = new[] { monster.drops[0], monster.drops[1], monster.drops[0] };
             monster.dropRates = new float[] { 30, 30, 39 };
