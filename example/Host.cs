@@ -103,7 +103,7 @@ public static class Host
         eye.transform.localPosition = new Vector3(0, 0.3f, 0);
         movement.playerCamera = eye.AddComponent<Camera>();
         var gun = player.AddComponent<Gun>();
-        gun.bulletSpeed = 3000;
+        gun.bulletSpeed = 50;
         gun.bullet = bullet;
         gun.BulletEffect = trail;
         gun.GunObj1 = Make("Pistol", eye);

@@ -41,9 +41,9 @@ public class EnemyDetector : MonoBehaviour
         if(Physics.CheckSphere(transform.position, range,playerMask)){
             Move();
         }else{
-            // A new wander target is picked only once the current path is complete, so a wandering
-            // monster keeps one destination until then.
-            if(GetComponent<UnityEngine.AI.NavMeshAgent>().pathStatus == UnityEngine.AI.NavMeshPathStatus.PathComplete){
+            // A new wander target is picked only once the agent has reached the current one, so a
+            // wandering monster keeps one destination until then.
+            if(!GetComponent<UnityEngine.AI.NavMeshAgent>().pathPending && GetComponent<UnityEngine.AI.NavMeshAgent>().remainingDistance < 0.5f){
                 float randomX = Random.Range(xTerrainPos, xTerrainPos + terrainWidth);
                 float randomZ = Random.Range(zTerrainPos, zTerrainPos + terrainLength);
                 // The +1 lifts the target above the sampled ground height before the agent

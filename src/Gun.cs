@@ -35,8 +35,8 @@ public class Gun : MonoBehaviour
             GunObj1.GetComponent<Animator>().SetBool("isShooting", true);
             GameObject newObj = Instantiate(bullet, GunPoint.position, GunPoint.rotation);
             GameObject effectobject = Instantiate(BulletEffect, GunPoint.position, GunPoint.rotation);
-            // The force is scaled by deltaTime, so the launch speed changes with frame rate.
-            newObj.GetComponent<Rigidbody>().AddForce(newObj.transform.forward * bulletSpeed * Time.deltaTime);
+            // One push at launch, the same at any frame rate.
+            newObj.GetComponent<Rigidbody>().AddForce(newObj.transform.forward * bulletSpeed);
             // The effect follows this bullet until it is destroyed.
             effectobject.GetComponent<ParticleBullet>().ChangePos(newObj.transform);
             // UseAmmo adds its argument, so -1 spends one round.
@@ -54,7 +54,7 @@ public class Gun : MonoBehaviour
             GunObj2.GetComponent<Animator>().SetBool("isShooting", true);
             GameObject newObj = Instantiate(bullet, GunPoint.position, GunPoint.rotation);
             GameObject effectobject = Instantiate(BulletEffect, GunPoint.position, GunPoint.rotation);
-            newObj.GetComponent<Rigidbody>().AddForce(newObj.transform.forward * bulletSpeed * Time.deltaTime);
+            newObj.GetComponent<Rigidbody>().AddForce(newObj.transform.forward * bulletSpeed);
             effectobject.GetComponent<ParticleBullet>().ChangePos(newObj.transform);
             GameObject.FindGameObjectWithTag("Player").GetComponent<HpAmmo>().UseAmmo((-1));
         }

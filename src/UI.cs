@@ -61,9 +61,9 @@ public class UI : MonoBehaviour
         else if(Input.GetKeyDown(KeyCode.Alpha3) && Time.timeScale > 0 && GameObject.FindGameObjectWithTag("Player").GetComponent<HpAmmo>().CheckFlaskQuant(2))
         {
             UseFlask(Flasks[1], 1);
-            // This edits the prefab, so bullets fired later deal more; FlaskTimer sets it back to
+            // This edits the prefab, so bullets fired later deal 10; FlaskTimer sets it back to
             // 5.
-            Bullet.GetComponent<Bullet>().damage += 5;            
+            Bullet.GetComponent<Bullet>().damage = 10;            
             GameObject.FindGameObjectWithTag("Player").GetComponent<HpAmmo>().UseFlask(2);
         }
         else if(Input.GetKeyDown(KeyCode.Alpha4) && Time.timeScale > 0 && GameObject.FindGameObjectWithTag("Player").GetComponent<HpAmmo>().CheckFlaskQuant(3))
@@ -80,7 +80,7 @@ public class UI : MonoBehaviour
                     Cursor.lockState = CursorLockMode.None;
                     Time.timeScale = 0;
                 }
-                else{
+                else if(!ShopisOpen){
                     Cursor.lockState = CursorLockMode.Locked;
                     Time.timeScale = 1 ;
                 }

@@ -119,6 +119,11 @@ public class GameTests
         Assert.True(gun.GunObj2.activeSelf);
         Play("for 1 Fire1");
         Assert.InRange(Stats.Ammo, 18, 20);
+        // A shot in a longer frame flies just as fast.
+        Input.held.Add("Fire1");
+        Engine.Frame(1 / 5f);
+        Input.held.Clear();
+        Assert.All(Object.FindObjectsOfType<Bullet>(), b => Assert.Equal(50, b.GetComponent<Rigidbody>().velocity.z, 1));
         Stats.Ammo = 0;
         Play("Fire1");
         Assert.Equal(0, Stats.Ammo);
@@ -177,7 +182,11 @@ public class GameTests
         var agent = monster.GetComponent<NavMeshAgent>();
         var anim = monster.GetComponent<Animator>();
         Play("wait 0.5");
-        Assert.Equal(NavMeshPathStatus.PathPartial, agent.pathStatus);
+        // A wandering monster keeps its target until it gets there.
+        var target = agent.destination;
+        for (int frame = 0; frame < 30 && agent.remainingDistance >= 0.5f; frame++)
+            Engine.Frame();
+        Assert.Equal(target, agent.destination);
         monster.transform.position = Player.position + Player.forward * 10;
         Play("wait 1");
         Assert.True(anim.GetBool("IsWalking"));

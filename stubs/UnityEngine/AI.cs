@@ -1,17 +1,17 @@
 // Stand-in for the Unity engine: navigation agents that walk straight over the terrain's surface.
 namespace UnityEngine.AI
 {
-    public enum NavMeshPathStatus { PathComplete, PathPartial }
-
     public class NavMeshAgent : Component
     {
         public float speed = 3.5f;
         public bool isStopped;
-        Vector3 destination;
+        public Vector3 destination { get; private set; }
         bool walking;
 
-        /// <summary>Complete when it has no destination or has reached it, not while on its way.</summary>
-        public NavMeshPathStatus pathStatus => walking ? NavMeshPathStatus.PathPartial : NavMeshPathStatus.PathComplete;
+        /// <summary>Paths are found at once, never over later frames.</summary>
+        public bool pathPending => false;
+        /// <summary>How far the agent still has to walk over the ground, 0 once it has arrived.</summary>
+        public float remainingDistance => walking ? new Vector3(destination.x - transform.position.x, 0, destination.z - transform.position.z).magnitude : 0f;
 
         public bool SetDestination(Vector3 target)
         {

@@ -145,12 +145,12 @@ namespace UnityEngine
                 ?.Invoke(target, BindingFlags.DoNotWrapExceptions, null, args, null);
 
         /// <summary>
-        /// One frame of 1/60 s of game time scaled by Time.timeScale: every Start due, then every
-        /// Update, then physics, then the destroys and the scene load that fall due.
+        /// One frame, 1/60 s unless given, of game time scaled by Time.timeScale: every Start due,
+        /// then every Update, then physics, then the destroys and the scene load that fall due.
         /// </summary>
-        public static void Frame()
+        public static void Frame(float seconds = 1 / 60f)
         {
-            Time.deltaTime = Time.timeScale / 60f;
+            Time.deltaTime = Time.timeScale * seconds;
             Time.time += Time.deltaTime;
             inFrame = true;
             foreach (var b in Live<MonoBehaviour>())
