@@ -61,8 +61,8 @@ public class MapGeneretor : MonoBehaviour
     /// 5, x = 32 samples noise at 2.5 plus xOffset.
     /// </summary>
     float CalculateHeight(int x, int y){
-        float xCord = (float)x / (float)width * scale + xOffset;
-        float yCord = (float)y / (float)width * scale + yOffset;
+        float xCord = (float)x / width * scale + xOffset;
+        float yCord = (float)y / width * scale + yOffset;
         return Mathf.PerlinNoise(xCord, yCord);
     }
     void SpawnObjectsOnTerrain(){
