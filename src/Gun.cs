@@ -40,7 +40,7 @@ public class Gun : MonoBehaviour
             // The effect follows this bullet until it is destroyed.
             effectobject.GetComponent<ParticleBullet>().ChangePos(newObj.transform);
             // UseAmmo adds its argument, so -1 spends one round.
-            GameObject.FindGameObjectWithTag("Player").GetComponent<HpAmmo>().UseAmmo((-1));
+            GameObject.FindGameObjectWithTag("Player").GetComponent<HpAmmo>().UseAmmo(-1);
         }
         else if (Input.GetButtonUp("Fire1") || GameObject.FindGameObjectWithTag("Player").GetComponent<HpAmmo>().Ammo <= 0)
         {
@@ -56,7 +56,7 @@ public class Gun : MonoBehaviour
             GameObject effectobject = Instantiate(BulletEffect, GunPoint.position, GunPoint.rotation);
             newObj.GetComponent<Rigidbody>().AddForce(newObj.transform.forward * bulletSpeed);
             effectobject.GetComponent<ParticleBullet>().ChangePos(newObj.transform);
-            GameObject.FindGameObjectWithTag("Player").GetComponent<HpAmmo>().UseAmmo((-1));
+            GameObject.FindGameObjectWithTag("Player").GetComponent<HpAmmo>().UseAmmo(-1);
         }
         else if (Input.GetButtonUp("Fire1") || GameObject.FindGameObjectWithTag("Player").GetComponent<HpAmmo>().Ammo <= 0)
         {

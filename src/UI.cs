@@ -121,8 +121,8 @@ public class UI : MonoBehaviour
     public void FlaskTimer(){
         for(int i = 0; i < 3; i++){
             if(ActiveFlask[i]){
-                (Flasks[i].GetComponent<Slider>()).value -= 0.2f * Time.deltaTime;
-                if((Flasks[i].GetComponent<Slider>()).value <= 0){
+                Flasks[i].GetComponent<Slider>().value -= 0.2f * Time.deltaTime;
+                if(Flasks[i].GetComponent<Slider>().value <= 0){
                     ActiveFlask[i] = false; 
                 }
             }else{
