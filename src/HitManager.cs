@@ -17,7 +17,7 @@ public class HitManager : MonoBehaviour
     void Die(){
         if(Hp <= 0){
             DropanItem();
-            DivideSpawnedEnemy();
+            DecreaseSpawnedEnemy();
             GameObject.FindGameObjectWithTag("Player").GetComponent<HpAmmo>().Kills += 1f;
             GameObject.FindGameObjectWithTag("Player").GetComponent<HpAmmo>().GiveGold(Random.Range(1,5));
             GameObject.FindGameObjectWithTag("Player").GetComponent<HpAmmo>().SetTexts();
@@ -27,19 +27,19 @@ public class HitManager : MonoBehaviour
     void DropanItem(){
         // The int overload excludes the max, so the roll is 1 to 99.
         var randomNumber = Random.Range(1,100);
-        float num = 0;
+        float bandStart = 0;
         int index = 0;
         foreach(float dropRate in dropRates){
-            // Bands are consecutive: num sums the rates before this one, so each roll falls in at
-            // most one band, e.g. 30 then 30 gives 1 to 30 and 31 to 60.
-            if(num < randomNumber && randomNumber <= dropRate + num){
+            // Bands are consecutive: bandStart sums the rates before this one, so each roll falls in
+            // at most one band, e.g. 30 then 30 gives 1 to 30 and 31 to 60.
+            if(bandStart < randomNumber && randomNumber <= dropRate + bandStart){
                 Instantiate(drops[index], new Vector3(transform.position.x, transform.position.y + 0.5f, transform.position.z), Quaternion.identity);
             }
             index++;
-            num += dropRate;
+            bandStart += dropRate;
         }
     }
-    void DivideSpawnedEnemy(){
+    void DecreaseSpawnedEnemy(){
         // Frees a slot so the spawner can replace this enemy.
         GameObject.FindGameObjectWithTag("Respawn").GetComponent<SpawnerWithRange>().spawnedEnemy -= 1;
     }
