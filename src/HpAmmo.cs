@@ -130,16 +130,16 @@ public class HpAmmo : MonoBehaviour
             SetTexts();
         }
     }
-    public void BuyFlask(int num){
-        if(Gold >= flasksPrice[num]){
-            flasksQuant[num] ++ ;
-            Gold -= flasksPrice[num];
+    public void BuyFlask(int flask){
+        if(Gold >= flasksPrice[flask]){
+            flasksQuant[flask] ++ ;
+            Gold -= flasksPrice[flask];
             SetTexts();
         }
     }
-    public void UseFlask(int num){
+    public void UseFlask(int flask){
         // Callers check CheckFlaskQuant first, so the count does not go below zero here.
-        flasksQuant[num] -- ;
+        flasksQuant[flask] -- ;
         SetTexts();
     }
     public bool CheckFlaskQuant(int flask){
